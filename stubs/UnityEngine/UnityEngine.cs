@@ -53,6 +53,7 @@ public class Object
         obj.destroyed = true;
         obj.transform.children.ForEach(c => Destroy(c.gameObject));
     }
+
     public static void DestroyObject(GameObject obj) => Destroy(obj);
     public static T[] FindObjectsOfType<T>() => GameObject.scene.Where(g => g.activeSelf).SelectMany(g => g.components.OfType<T>()).ToArray();
 }
