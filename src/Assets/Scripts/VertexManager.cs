@@ -31,12 +31,12 @@ public class VertexManager : MonoBehaviour
         HPslider.maxValue = 100;
         vertices = new List<Vector3>();
         vertices.Add(firstBone.position);
-        var FirstChild = firstBone.GetChild(0);
-        vertices.Add(FirstChild.position);
+        var bone = firstBone.GetChild(0);
+        vertices.Add(bone.position);
 
-        while (FirstChild.childCount > 0){
-            FirstChild = FirstChild.GetChild(0);
-            vertices.Add(FirstChild.position);
+        while (bone.childCount > 0){
+            bone = bone.GetChild(0);
+            vertices.Add(bone.position);
         }
 
         for (int i = 0; i < vertices.Count; i++)
