@@ -96,11 +96,10 @@ public class VertexManager : MonoBehaviour
     }
 
     public Vector3 GetNextRoadVertex(int roadVertexID){
-        int last = roadVertexID++;
-        if(last >= vertices.Count){
-            last = 0;
+        if(roadVertexID >= vertices.Count){
+            roadVertexID = 0;
         }
-        return vertices[last];
+        return vertices[roadVertexID];
     }
 
 	public void ResetScene() {
